@@ -1,0 +1,66 @@
+// Test helpers: a fresh program start on a clean PlayerPrefs file, the log, and solving a board.
+using System;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Play : IDisposable
+{
+    static readonly string prefsDir = Path.Combine(Path.GetTempPath(), "nonogram-tests-" + Environment.ProcessId);
+    protected readonly StringWriter log = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    protected Play()
+    {
+        Directory.CreateDirectory(prefsDir);
+        Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", prefsDir);
+        PlayerPrefs.DeleteAll();
+        Console.SetOut(log);
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+    }
+
+    /// <summary>Starts the program on a scene, as the example does, and lets it settle.</summary>
+    protected static void Start(string scene, string arg = null, float wait = 2f)
+    {
+        Host.Start(scene, arg);
+        Host.Wait(wait);
+    }
+
+    protected static string Run(params string[] lines)
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (string line in lines)
+            sb.Append(Host.Run(line));
+        return sb.ToString();
+    }
+
+    protected static GameManager Board { get { return UnityEngine.Object.FindObjectOfType<GameManager>(); } }
+
+    /// <summary>Fills every answer run row by row, leaving out the cells in skip.</summary>
+    protected static void Solve(int skipX = -1, int skipY = -1)
+    {
+        bool[,] answer = Board.lineSetting.answer;
+        for (int y = 0; y < Board.height; y++)
+        {
+            for (int x = 0; x < Board.width; x++)
+            {
+                if (!answer[x, y] || Board.myNote[x, y] == GameManager.TILEINFO.TRUE || (x == skipX && y == skipY))
+                    continue;
+                int end = x;
+                while (end + 1 < Board.width && answer[end + 1, y] && !(end + 1 == skipX && y == skipY))
+                    end++;
+                Run("drag " + x + " " + y + " " + end + " " + y);
+                x = end;
+            }
+        }
+    }
+
+    protected static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
+}
