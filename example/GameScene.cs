@@ -6,18 +6,6 @@ using static SceneKit;
 
 public static class GameScene
 {
-    /// <summary>Opens a stage as a list's stage button does, for starting on the board directly.</summary>
-    public static void Enter(string stage)
-    {
-        DataBase db = DataBase.GetInstance;
-        db.curScene = DataBase.SCENE.NormalList;
-        db.curStage = stage;
-        db.curStageData = db.mapData[stage];
-        db.bigMapZoneNum = db.curStageData.bigMap ? 1 : 0;
-        db.curNormalStageSet = new[] { stage };
-        db.isClearNormalStageSet = new bool[1];
-    }
-
     public static void Build()
     {
         Kept();

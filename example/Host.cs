@@ -22,15 +22,11 @@ public static class Host
         Screen.height = 1920;
         UnityEngine.Random.InitState(1);
         EngineHost.RegisterScene("Game", GameScene.Build);
-        if (scene == "Game")
-        {
-            // No list scene opens the board yet: the stage is chosen as a list's stage button does.
-            GameScene.Enter(level ?? "1");
-        }
-        else if (level != null)
-        {
-            DataBase.GetInstance.playLevel = (DataBase.LEVEL)Enum.Parse(typeof(DataBase.LEVEL), level, true);
-        }
+        EngineHost.RegisterScene("NormalList", NormalListScene.Build);
+        // The world map that chose the level is not part of this code: the level is set as it sets it.
+        DataBase db = DataBase.GetInstance;
+        if (level != null)
+            db.playLevel = (DataBase.LEVEL)Enum.Parse(typeof(DataBase.LEVEL), level, true);
         SceneManager.LoadScene(scene);
         Frame();
     }

@@ -128,10 +128,19 @@ public static class SceneKit
         popups.popupPrefabSet = new[] { RatePopup() };
     }
 
-    /// <summary>The Rate popup prefab; filled in by the list scenes' issue.</summary>
+    /// <summary>The Rate popup prefab, with its text in each language the game reads.</summary>
     static GameObject RatePopup()
     {
-        return Prefab("RatePopup", true);
+        GameObject prefab = Prefab("RatePopup", true);
+        RatePopUP rate = prefab.AddComponent<RatePopUP>();
+        SetField(rate, "rateBtnImage", Btn("RateBtn", prefab.transform, rate, "GoRateBtn").GetComponent<Image>());
+        SetField(rate, "nextTimeBtnImage", Btn("LaterBtn", prefab.transform, rate, "NextTimeBtn").GetComponent<Image>());
+        SetField(rate, "myText", Add<Text>("RateText", prefab.transform));
+        SetField(rate, "discText", new[] { "Vous aimez le jeu ? Notez-le !", "¿Te gusta el juego? ¡Valóralo!",
+            "Gefällt dir das Spiel? Bewerte es!", "Нравится игра? Оцените её!", "게임이 마음에 드셨나요? 평가해 주세요!",
+            "ゲームは楽しいですか？評価してください！", "Enjoying the game? Please rate it!" });
+        Fill(prefab);
+        return prefab;
     }
 
     public static void EventSystemObj()

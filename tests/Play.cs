@@ -33,6 +33,15 @@ public abstract class Play : IDisposable
         Host.Wait(wait);
     }
 
+    /// <summary>The way a player reaches a board: the level's list, its chapter, the stage button.</summary>
+    protected static void OpenStage(string level, string key)
+    {
+        Start("NormalList", level);
+        string[][] pages = NormalListScene.Pages[(int)System.Enum.Parse<DataBase.LEVEL>(level)];
+        int page = System.Array.FindIndex(pages, p => System.Array.IndexOf(p, key) >= 0);
+        Run("click Chapter" + page, "wait 1", "click Stage" + key, "wait 2");
+    }
+
     protected static string Run(params string[] lines)
     {
         StringBuilder sb = new StringBuilder();
