@@ -137,12 +137,13 @@ public static class Host
         Lift();
     }
 
-    /// <summary>Two fingers over the board spread by d pixels in 10 px steps and moved by pan.</summary>
+    /// <summary>Two fingers about the board view's centre spread by d pixels in 10 px steps and moved by pan.</summary>
     static void Pinch(float d, Vector2 pan)
     {
         GameManager gm = UnityEngine.Object.FindObjectOfType<GameManager>();
-        Vector2 centre = Camera.main.WorldToScreenPoint(gm.boardImage.transform.position);
-        Vector2 half = new Vector2(100, 0);
+        Vector2 centre = Camera.main.WorldToScreenPoint(gm.gameBoard.transform.parent.position);
+        // The fingers start 200 px apart, or far enough apart to close by d.
+        Vector2 half = new Vector2(Mathf.Max(100, 50 - d * 0.5f), 0);
         Touch(centre - half, centre + half);
         int steps = Mathf.Max(1, Mathf.CeilToInt(Mathf.Max(Mathf.Abs(d), pan.magnitude) / 10f));
         for (int i = 1; i <= steps; i++)
