@@ -107,11 +107,13 @@ public class GameTests : Play
     [Fact]
     public void AfterThePanelNextListAndRetry()
     {
+        // The next stage is the page's next one not yet cleared.
+        PlayerPrefs.SetInt("2", 1);
         OpenStage("Easy", "1");
         Solve();
         Host.Wait(6);
         Run("click NextBtn", "wait 2");
-        Assert.Equal("2", DataBase.GetInstance.curStage);
+        Assert.Equal("3", DataBase.GetInstance.curStage);
         Assert.Equal("Game", Scene);
         LoseEveryLife();
         Assert.True(Active("FailPanel"));
