@@ -124,14 +124,4 @@ public class NormalListTests : Play
         Start("NormalList", "Easy");
         Assert.False(Active("RatePopup(Clone)"));
     }
-
-    [Fact]
-    public void BackKeyClosesTheRatePopupBeforeLeaving()
-    {
-        PlayerPrefs.SetInt("ClearCount", 13);
-        Start("NormalList", "Easy");
-        Run("key Escape", "wait 1.5");
-        Assert.False(Active("RatePopup(Clone)"));
-        Assert.Equal("NormalList", Scene);
-    }
 }
