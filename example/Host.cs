@@ -23,6 +23,7 @@ public static class Host
         UnityEngine.Random.InitState(1);
         EngineHost.RegisterScene("Game", GameScene.Build);
         EngineHost.RegisterScene("NormalList", NormalListScene.Build);
+        EngineHost.RegisterScene("BigmapList", BigmapListScene.Build);
         // The world map that chose the level is not part of this code: the level is set as it sets it.
         DataBase db = DataBase.GetInstance;
         if (level != null)
@@ -173,9 +174,11 @@ public static class Host
             Button button = obj.GetComponent<Button>();
             if (button == null)
                 return name + " is not a button\n";
-            if (!button.interactable)
+            if (!button.enabled || !button.interactable)
                 return name + " is not interactable\n";
-            button.onClick.Invoke();
+            // A script's exception is logged and the game goes on, as in Unity.
+            try { button.onClick.Invoke(); }
+            catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
             Frame();
             return "";
         }
@@ -192,7 +195,8 @@ public static class Host
                 Type t = ps[i].ParameterType;
                 values[i] = t.IsEnum ? Enum.Parse(t, args[i]) : Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
             }
-            m.Invoke(c, values);
+            try { m.Invoke(c, values); }
+            catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
             Frame();
             return "";
         }

@@ -21,6 +21,8 @@ public class BigMapBtn : MonoBehaviour {
         Vector2 parentSize = transform.parent.GetComponent<RectTransform>().sizeDelta;
         rect.sizeDelta = new Vector2(size, size);
         rect.anchoredPosition = new Vector2(size * (x + 0.5f) - parentSize.x / 2, parentSize.y / 2 - size * (y + 0.5f));
+        // Named by its 1-based number, so a tile can be told apart from its copies.
+        name = "Tile" + (y * Mathf.RoundToInt(parentSize.x / size) + x + 1);
         // num is set by the state call that always follows, so the listener reads it on click.
         GetComponent<Button>().onClick.AddListener(() => { owner.OnClick(num); });
     }
