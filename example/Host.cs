@@ -24,6 +24,7 @@ public static class Host
         EngineHost.RegisterScene("Game", GameScene.Build);
         EngineHost.RegisterScene("NormalList", NormalListScene.Build);
         EngineHost.RegisterScene("BigmapList", BigmapListScene.Build);
+        EngineHost.RegisterScene("Intro", IntroScene.Build);
         // The world map that chose the level is not part of this code: the level is set as it sets it.
         DataBase db = DataBase.GetInstance;
         if (level != null)

@@ -33,7 +33,7 @@ public class IntroManager : MonoBehaviour
         SoundManager.GetInstance.ButtonClick();
 
         // Panels before the playing one have already ended, so the first unfinished one is the one
-        // on screen. With every panel ended there is nothing left to skip, and the intro closes.
+        // on screen.
         for (int i = 0; i < introAnimationSet.Length; i++)
         {
             if (!introAnimationSet[i].animationEnd)
@@ -42,7 +42,6 @@ public class IntroManager : MonoBehaviour
                 return;
             }
         }
-        GoPrevScene();
     }
 
     public void GoPrevScene()

@@ -71,6 +71,7 @@ public class IntroScene2_1 : IIntroAnimation
         animationRect.DOKill();
         // Skip leaves the scale at 1 with no wobble.
         animationRect.localScale = Vector2.one;
+        animationRect.localRotation = Quaternion.identity;
 
         if (NextAnimation != null)
         {

@@ -84,6 +84,7 @@ public class IntroScene2_2 : IIntroAnimation
         // One kill stops the scale chain and the punch on this rect.
         animationRect.DOKill();
         animationRect.localScale = Vector2.one;
+        animationRect.localRotation = Quaternion.identity;
 
         if (NextAnimation != null)
         {
