@@ -375,6 +375,8 @@ public class BigmapListManager : MonoBehaviour
 					getPartEventSet[i].PlayGetItemEvent(eventKey, getNewIllustEventObj);
 				}
 			}
+			// A finished chapter may reach the next illustration step.
+			GetNewIllustCheck();
 		}
 	}
 

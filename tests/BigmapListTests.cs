@@ -127,7 +127,8 @@ public class BigmapListTests : Play
         PlayPiece("20001", 4);
         Run("click ListBtn", "wait 8", "key Escape", "wait 5");
         Assert.Equal("ChapterCleared", Img("Chapter20001").sprite.name);
-        Assert.False(Active("NewIllustEvent"));
+        // The first finished chapter reaches the first illustration step.
+        Assert.True(Active("NewIllustEvent"));
         Assert.Equal("BigmapList", Scene);
     }
 

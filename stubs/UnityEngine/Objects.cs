@@ -164,7 +164,6 @@ namespace UnityEngine
             foreach (Coroutine c in EngineHost.coroutines) if (ReferenceEquals(c.owner, this) && c.root == routine) c.done = true;
         }
 
-        public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
 
         public void Invoke(string methodName, float time) { EngineHost.invokes.Add((this, methodName, EngineHost.time + time)); }
 

@@ -34,18 +34,15 @@ namespace UnityEngine
                     string[] p = line.Split('\t');
                     if (p.Length != 3) continue;
                     string value = Unescape(p[2]);
-                    data[Unescape(p[1])] = p[0] == "int" ? int.Parse(value, CultureInfo.InvariantCulture)
-                        : p[0] == "float" ? float.Parse(value, CultureInfo.InvariantCulture) : (object)value;
+                    data[Unescape(p[1])] = p[0] == "int" ? int.Parse(value, CultureInfo.InvariantCulture) : (object)value;
                 }
                 return data;
             }
         }
 
         public static int GetInt(string key, int defaultValue = 0) { return Data.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static bool HasKey(string key) { return Data.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
@@ -63,8 +60,8 @@ namespace UnityEngine
             StringBuilder sb = new StringBuilder();
             foreach (KeyValuePair<string, object> kv in Data)
             {
-                string type = kv.Value is int ? "int" : kv.Value is float ? "float" : "string";
-                string value = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+                string type = kv.Value is int ? "int" : "string";
+                string value = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
                 sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(value)).Append('\n');
             }
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
