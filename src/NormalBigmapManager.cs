@@ -87,7 +87,8 @@ public class NormalBigmapManager : MonoBehaviour {
     }
 
     public void CloseBigMapPanel() {
-        DataBase.GetInstance.popUpDelegate = null;
+        // The stage panel under this one is still open, so the back key goes back to closing it.
+        DataBase.GetInstance.popUpDelegate = normalListManager.CloseStagePanel;
         Sequence mainSeq = DOTween.Sequence();
         mainSeq.Append(bigMapPanel.DOMove(DataBase.GetInstance.bigMapAnimationStartPos, 0.5f).SetEase(Ease.OutQuad));
         mainSeq.Insert(0, bigMapPanel.DOScale(0f, 0.5f).SetEase(Ease.Linear)).OnComplete(() => {

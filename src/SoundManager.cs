@@ -1,8 +1,8 @@
 using UnityEngine;
 
 public class SoundManager : Singleton<SoundManager> {
-    public AudioSource bgmSource;
-    public AudioSource eftSource;
+    private AudioSource bgmSource;
+    private AudioSource eftSource;
 
     public AudioClip eft_BtnClick;
     public AudioClip eft_Game_Clear;
@@ -15,8 +15,8 @@ public class SoundManager : Singleton<SoundManager> {
     protected override void Awake() {
         base.Awake();
         if (GetInstance != this) return;
-        if (bgmSource == null) bgmSource = gameObject.AddComponent<AudioSource>();
-        if (eftSource == null) eftSource = gameObject.AddComponent<AudioSource>();
+        bgmSource = gameObject.AddComponent<AudioSource>();
+        eftSource = gameObject.AddComponent<AudioSource>();
         bgmSource.loop = true;
         bgmVolumeSetting();
         eftVolumeSetting();

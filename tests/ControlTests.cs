@@ -21,9 +21,10 @@ public class ControlTests : Play
         Option("BgmBtn", "SoundBtn", "LifeBtn", "AutoFillBtn", "UILeftBtn", "PadSpeed2");
         Assert.Equal(0, PlayerPrefs.GetInt("BgmVolume"));
         Assert.Equal(2, PlayerPrefs.GetInt("UIMode"));
+        log.GetStringBuilder().Clear();
         OpenStage("Easy", "1");
-        Assert.Equal(0f, SoundManager.GetInstance.bgmSource.volume);
-        Assert.Equal(0f, SoundManager.GetInstance.eftSource.volume);
+        Assert.Contains("Play bgm_Game volume 0", log.ToString());
+        Assert.Contains("PlayOneShot eft_BtnClick volume 0", log.ToString());
         Assert.Equal(0.1f, Board.padMoveSpeed);
         // Without lives a wrong cell is filled like any other; without auto-fill a finished row
         // leaves its empty cells alone.

@@ -83,6 +83,7 @@ public class NormalListTests : Play
         Assert.True(GameObject.Find("8_3").GetComponent<BigMapBtn>().saveImg.enabled);
         Run("key Escape", "wait 1");
         Assert.False(Active("BigmapPanel"));
+        Assert.NotNull(DataBase.GetInstance.popUpDelegate);
         Run("click Stage8", "wait 1", "click 8_3", "wait 2");
         Assert.Equal(3, DataBase.GetInstance.bigMapZoneNum);
         Solve();

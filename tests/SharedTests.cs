@@ -12,7 +12,6 @@ public class SharedTests : Play
         Run("tap 0 3", "wait 1");
         Assert.Contains("PlayOneShot eft_Game_TileTouch1 volume 1", log.ToString());
         Run("click OptionBtn", "wait 1", "click BgmBtn", "click SoundBtn");
-        Assert.Equal(0f, SoundManager.GetInstance.bgmSource.volume);
         Start("NormalList", "Easy");
         Assert.Contains("Play bgm_Main volume 0", log.ToString());
         Run("click Chapter0");

@@ -23,10 +23,10 @@ namespace UnityEngine
         // Nothing is sounding, so there is nothing to stop.
         public void Stop() { }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        public void PlayOneShot(AudioClip clip)
         {
             if (clip == null) return;
-            Debug.Log("PlayOneShot " + clip.name + " volume " + m_Volume * volumeScale);
+            Debug.Log("PlayOneShot " + clip.name + " volume " + m_Volume);
         }
     }
 }

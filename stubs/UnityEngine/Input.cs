@@ -39,7 +39,6 @@ namespace UnityEngine
         public static void SetKeyDown(KeyCode key) { keysDown.Add(key); }
 
         public static int touchCount { get { return current.Length; } }
-        public static Touch[] touches { get { return (Touch[])current.Clone(); } }
         public static Touch GetTouch(int index) { return current[index]; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 

@@ -37,7 +37,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object { return Cloner.Clone(original, null, true); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return Cloner.Clone(original, parent, false); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return Cloner.Clone(original, parent, worldPositionStays); }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type type) { return Find(type).Find(o => true); }
@@ -86,7 +85,6 @@ namespace UnityEngine
             EngineHost.Refresh(this);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public static GameObject Find(string name)
         {
@@ -129,7 +127,6 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
-        public bool CompareTag(string tag) { return gameObject.tag == tag; }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
     }
@@ -159,17 +156,8 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in EngineHost.coroutines) if (ReferenceEquals(c.owner, this) && c.root == routine) c.done = true;
-        }
-
 
         public void Invoke(string methodName, float time) { EngineHost.invokes.Add((this, methodName, EngineHost.time + time)); }
-
-        public void CancelInvoke() { EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
-
-        public void CancelInvoke(string methodName) { EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
     }
 
     public class Transform : Component
@@ -219,7 +207,7 @@ namespace UnityEngine
                 Vector3 s = localScale;
                 Matrix4x4 m = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Inv(s.x), Inv(s.y), Inv(s.z)))
                     * Matrix4x4.TRS(Vector3.zero, Quaternion.Inverse(localRotation), Vector3.one)
-                    * Matrix4x4.TRS(-localPosition, Quaternion.identity, Vector3.one);
+                    * Matrix4x4.TRS(Vector3.zero - localPosition, Quaternion.identity, Vector3.one);
                 return parentT is null ? m : m * parentT.worldToLocalMatrix;
             }
         }
@@ -257,7 +245,6 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
-        public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
     }
 
     // Instantiate: a new component of each type (field initializers run), then the serialized fields copied, with

@@ -12,8 +12,6 @@ namespace UnityEngine
     {
         public bool allowSceneActivation { get; set; } = true;
         public bool isDone { get; internal set; }
-        // Loading itself takes no time here; Unity holds progress at 0.9 until activation.
-        public float progress { get; internal set; } = 0.9f;
     }
 
     public static class PlayerPrefs
@@ -128,7 +126,7 @@ namespace UnityEngine.SceneManagement
             pending = null;
             active = name;
             EngineHost.LoadScene(name);
-            if (op != null) { op.isDone = true; op.progress = 1f; }
+            if (op != null) op.isDone = true;
         }
 
         internal static void Reset()
