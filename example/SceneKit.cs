@@ -40,17 +40,16 @@ public static class SceneKit
     /// <summary>A prefab: an active root kept under an inactive holder, so its scripts do not run.</summary>
     public static GameObject Prefab(string name, bool kept = false)
     {
-        if (prefabHolder == null || kept)
+        GameObject holder = kept ? null : prefabHolder;
+        if (holder == null)
         {
-            GameObject holder = Obj(kept ? "KeptPrefabs" : "Prefabs", null, 0, 0, false);
+            holder = Obj(kept ? "KeptPrefabs" : "Prefabs", null, 0, 0, false);
             if (kept)
-            {
                 UnityEngine.Object.DontDestroyOnLoad(holder);
-                return Obj(name, holder.transform);
-            }
-            prefabHolder = holder;
+            else
+                prefabHolder = holder;
         }
-        return Obj(name, prefabHolder.transform);
+        return Obj(name, holder.transform);
     }
 
     /// <summary>A serialized field the editor sets, private ones included.</summary>

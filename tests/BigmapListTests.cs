@@ -5,9 +5,7 @@ using Xunit;
 public class BigmapListTests : Play
 {
     static GameObject Obj(string name) { return GameObject.Find(name); }
-    static string Label(string name) { return Obj(name).GetComponent<Text>().text; }
     static Image Img(string name) { return Obj(name).GetComponent<Image>(); }
-    static bool Active(string name) { return Obj(name) != null; }
     static Vector2 Pos(string name) { return ((RectTransform)Obj(name).transform).anchoredPosition; }
 
     static void Keys(params string[] keys)

@@ -3,9 +3,6 @@ using Xunit;
 
 public class ControlTests : Play
 {
-    static GameManager.TILEINFO Note(int x, int y) { return Board.myNote[x, y]; }
-    static bool Active(string name) { return GameObject.Find(name) != null; }
-
     static void Option(params string[] buttons)
     {
         Run("click OptionBtn", "wait 1");

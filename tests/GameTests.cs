@@ -4,9 +4,7 @@ using Xunit;
 
 public class GameTests : Play
 {
-    static Text Label(string name) { return GameObject.Find(name).GetComponent<Text>(); }
-    static GameManager.TILEINFO Note(int x, int y) { return Board.myNote[x, y]; }
-    static bool Active(string name) { return GameObject.Find(name) != null; }
+    static Text Number(string name) { return GameObject.Find(name).GetComponent<Text>(); }
 
     // Stage 1 is a heart; rows from y 0 (bottom): empty, 2, 4, 6, 8, 10, 10, "4 4", "2 2", empty.
     /// <summary>Taps wrong empty cells until the fail panel shows.</summary>
@@ -22,20 +20,20 @@ public class GameTests : Play
     public void PlayByTouch()
     {
         OpenStage("Easy", "1");
-        Assert.Equal("8", Label("Row4_1").text);
+        Assert.Equal("8", Number("Row4_1").text);
         Run("drag 1 4 8 4");
         Assert.Equal(GameManager.TILEINFO.TRUE, Note(1, 4));
         Color shown = Board.boardImage.sprite.texture.GetPixel(1 * 12 + 6, 4 * 12 + 6);
         Assert.Equal(Board.colorSet[1, 4].r, shown.r, 2);
         // The finished row greys its number and checks its empty cells.
-        Assert.NotEqual(Label("Row3_1").color, Label("Row4_1").color);
+        Assert.NotEqual(Number("Row3_1").color, Number("Row4_1").color);
         Assert.Equal(GameManager.TILEINFO.CHECK, Note(0, 4));
         Run("tap 0 3");
         Assert.Equal(GameManager.TILEINFO.FALSE, Note(0, 3));
         Assert.Contains("lives 8", Run("show"));
         Run("drag 1 4 8 4");
         Assert.Equal(GameManager.TILEINFO.NONE, Note(1, 4));
-        Assert.Equal(Label("Row3_1").color, Label("Row4_1").color);
+        Assert.Equal(Number("Row3_1").color, Number("Row4_1").color);
     }
 
     [Fact]
@@ -69,7 +67,7 @@ public class GameTests : Play
         Solve();
         Host.Wait(5);
         Assert.True(Active("SuccessPanel"));
-        Assert.Equal("Heart", Label("ClueName").text);
+        Assert.Equal("Heart", Label("ClueName"));
         Assert.Equal(1, PlayerPrefs.GetInt("1"));
         Assert.Equal(1, PlayerPrefs.GetInt("ClearCount"));
         Assert.False(PlayerPrefs.HasKey("Save_1"));
@@ -147,11 +145,11 @@ public class GameTests : Play
     public void NumberMarksGreyARunFinishedFromTheLineStart()
     {
         OpenStage("Easy", "1");
-        Assert.Equal("4", Label("Row7_2").text);
+        Assert.Equal("4", Number("Row7_2").text);
         Run("drag 0 7 3 7");
-        Assert.NotEqual(Label("Row7_2").color, Label("Row7_1").color);
+        Assert.NotEqual(Number("Row7_2").color, Number("Row7_1").color);
         Run("click OptionBtn", "wait 1", "click AutoCheckBtn");
-        Assert.Equal(Label("Row7_2").color, Label("Row7_1").color);
+        Assert.Equal(Number("Row7_2").color, Number("Row7_1").color);
     }
 
     [Fact]

@@ -4,8 +4,6 @@ using Xunit;
 
 public class NormalListTests : Play
 {
-    static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
-    static bool Active(string name) { return GameObject.Find(name) != null; }
 
     static void ClearStage(string key)
     {
@@ -21,13 +19,13 @@ public class NormalListTests : Play
         PlayerPrefs.SetString("Save_3", "3".PadRight(100, '0'));
         PlayerPrefs.SetInt("8_1", 1);
         Start("NormalList", "Easy");
-        Assert.Equal("1 / 4", Text("ChapterCount0"));
-        Assert.Equal("1 / 7", Text("ChapterCount1"));
-        Assert.Equal("2/11", Text("ClearCount"));
-        Assert.Equal("Arrow", Text("StageName2"));
+        Assert.Equal("1 / 4", Label("ChapterCount0"));
+        Assert.Equal("1 / 7", Label("ChapterCount1"));
+        Assert.Equal("2/11", Label("ClearCount"));
+        Assert.Equal("Arrow", Label("StageName2"));
         Assert.True(GameObject.Find("SavedMark3").GetComponent<Image>().enabled);
         Assert.False(GameObject.Find("SavedMark4").GetComponent<Image>().enabled);
-        Assert.Equal("1 / 4", Text("StageName8"));
+        Assert.Equal("1 / 4", Label("StageName8"));
         Run("click Chapter0", "wait 1", "click NextPage", "wait 1");
         Assert.Equal(1, PlayerPrefs.GetInt("NormalList_Easy_ScrollView"));
         Run("click PrevPage", "wait 1");
@@ -50,7 +48,7 @@ public class NormalListTests : Play
         Assert.Equal("NormalList", Scene);
         Assert.True(Active("ClearEffect(Clone)"));
         Run("wait 1");
-        Assert.Equal("Cross", Text("StageName4"));
+        Assert.Equal("Cross", Label("StageName4"));
         Assert.Equal(0, PlayerPrefs.GetInt("NormalList_Easy_ScrollView"));
         Run("wait 3");
         Assert.Equal(1, PlayerPrefs.GetInt("NormalList_Easy_ScrollView"));
@@ -78,7 +76,7 @@ public class NormalListTests : Play
         PlayerPrefs.SetString("Save_8_3", "0003".PadRight(100, '0'));
         Start("NormalList", "Easy");
         Run("click Chapter1", "wait 1", "click Stage8", "wait 1");
-        Assert.Equal("1 / 3", Text("PartCount"));
+        Assert.Equal("1 / 3", Label("PartCount"));
         Assert.False(Active("8_2"));
         Assert.True(GameObject.Find("8_3").GetComponent<BigMapBtn>().saveImg.enabled);
         Run("key Escape", "wait 1");
@@ -88,14 +86,14 @@ public class NormalListTests : Play
         Assert.Equal(3, DataBase.GetInstance.bigMapZoneNum);
         Solve();
         Run("wait 6");
-        Assert.Equal("2 / 3", Text("ClueName"));
+        Assert.Equal("2 / 3", Label("ClueName"));
         Run("click NextBtn", "wait 2");
         Assert.Equal(4, DataBase.GetInstance.bigMapZoneNum);
         Solve();
         Run("wait 6");
         Assert.Equal(1, PlayerPrefs.GetInt("8"));
         Run("click ListBtn", "wait 2");
-        Assert.Equal("Balloon", Text("StageName8"));
+        Assert.Equal("Balloon", Label("StageName8"));
     }
 
     [Fact]
@@ -118,7 +116,7 @@ public class NormalListTests : Play
         Application.systemLanguage = SystemLanguage.German;
         Start("NormalList", "Easy");
         Application.systemLanguage = SystemLanguage.English;
-        Assert.Equal("Gefällt dir das Spiel? Bewerte es!", Text("RateText"));
+        Assert.Equal("Gefällt dir das Spiel? Bewerte es!", Label("RateText"));
         Run("click RateBtn", "wait 1.5");
         Assert.Contains("OpenURL", log.ToString());
         Assert.False(Active("RatePopup(Clone)"));

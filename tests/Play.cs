@@ -71,5 +71,11 @@ public abstract class Play : IDisposable
         }
     }
 
+    protected static bool Active(string name) { return GameObject.Find(name) != null; }
+
+    protected static string Label(string name) { return GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text; }
+
+    protected static GameManager.TILEINFO Note(int x, int y) { return Board.myNote[x, y]; }
+
     protected static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
 }

@@ -21,7 +21,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<(MonoBehaviour owner, string method, double at)> invokes = new List<(MonoBehaviour, string, double)>();
-        internal static readonly List<(Object obj, double at)> destroyQueue = new List<(Object, double)>();
+        internal static readonly List<Object> destroyQueue = new List<Object>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -43,12 +43,9 @@ namespace UnityEngine
                 if (i.owner) Call(i.owner, i.method);
             }
             RunCoroutines(true);
-            foreach (var d in destroyQueue.ToArray())
-            {
-                if (d.at > time + 1e-6) continue;
-                destroyQueue.Remove(d);
-                Kill(d.obj);
-            }
+            Object[] destroyed = destroyQueue.ToArray();
+            destroyQueue.Clear();
+            foreach (Object d in destroyed) Kill(d);
             Sweep();
             Input.EndFrame();
             time += FrameTime;

@@ -23,9 +23,10 @@ namespace UnityEngine
         public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-        public static void Destroy(Object obj, float t = 0f)
+        // At the end of the frame, as in Unity.
+        public static void Destroy(Object obj)
         {
-            if (obj) EngineHost.destroyQueue.Add((obj, EngineHost.time + t));
+            if (obj) EngineHost.destroyQueue.Add(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
