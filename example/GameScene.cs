@@ -55,7 +55,9 @@ public static class GameScene
         gm.hpImg = Add<SpriteRenderer>("HpHeart", hp);
         gm.xImg = Add<SpriteRenderer>("HpX", hp);
         gm.hpNumImg = Add<SpriteRenderer>("HpNumber", hp);
-        SetField(gm, "maskSpriteSet", new[] { Add<SpriteRenderer>("ZoomMask", view) });
+        SpriteRenderer mask = Add<SpriteRenderer>("ZoomMask", view);
+        mask.enabled = false;
+        SetField(gm, "maskSpriteSet", new[] { mask });
 
         LineSetting lines = Add<LineSetting>("LineSetting");
         gm.lineSetting = lines;

@@ -30,6 +30,9 @@ public static class Host
         if (level != null)
             db.playLevel = (DataBase.LEVEL)Enum.Parse(typeof(DataBase.LEVEL), level, true);
         SceneManager.LoadScene(scene);
+        // The scene's first frames run (its Start, then what Start leaves for the next frame)
+        // before the first typed line, as no finger is faster than that.
+        Frame();
         Frame();
     }
 

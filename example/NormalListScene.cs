@@ -95,6 +95,7 @@ public static class NormalListScene
             stage.btnImg = button.GetComponent<Image>();
             stage.imageName = Add<Text>("StageName" + keys[i], button.transform);
             stage.saveImg = Add<Image>("SavedMark" + keys[i], button.transform);
+            stage.saveImg.enabled = false;
             page.stageButtonSet[i] = stage;
         }
         return page;

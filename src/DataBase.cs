@@ -58,9 +58,10 @@ public class DataBase : Singleton<DataBase> {
     public MapData curStageData;
     public int bigMapZoneNum;
     public bool stageClr;
-    public string[] curNormalStageSet;
-    public bool[] isClearNormalStageSet;
-    public bool[] isClearBigmapStageSet;
+    // Empty, not null, as Unity's serializer leaves a component's public arrays.
+    public string[] curNormalStageSet = new string[0];
+    public bool[] isClearNormalStageSet = new bool[0];
+    public bool[] isClearBigmapStageSet = new bool[0];
     public int curNormalPageNum = -1;
     public int adTimeCount;
     public int adClearCount;

@@ -86,7 +86,10 @@ public class ControlTests : Play
     public void PinchZoomsBetweenOneAndThreeAndPans()
     {
         OpenStage("Easy", "1");
+        SpriteRenderer mask = GameObject.Find("ZoomMask").GetComponent<SpriteRenderer>();
+        Assert.False(mask.enabled);
         Run("pinch 700");
+        Assert.True(mask.enabled);
         Assert.Equal(2f, Board.gameBoard.transform.localScale.x, 1);
         float x = Board.gameBoard.transform.localPosition.x;
         Run("pinch 0 150 0");
@@ -99,6 +102,7 @@ public class ControlTests : Play
         Run("pinch -900", "pinch -900");
         Assert.Equal(1f, Board.gameBoard.transform.localScale.x);
         Assert.Equal(Vector3.zero, Board.gameBoard.transform.localPosition);
+        Assert.False(mask.enabled);
     }
 
     [Fact]
@@ -117,7 +121,8 @@ public class ControlTests : Play
     {
         OpenStage("Easy", "1");
         Assert.True(Active("TutorialStep0"));
-        Run("click TutorialTile0", "click TutorialTile1", "click TutorialTile2", "wait 0.1");
+        // A second tap unmarks a wrong tile.
+        Run("click TutorialTile3", "click TutorialTile3", "click TutorialTile0", "click TutorialTile1", "click TutorialTile2", "wait 0.1");
         Assert.True(Active("TutorialStep1"));
         Run("click TutorialPrev");
         Assert.True(Active("TutorialStep0"));

@@ -74,6 +74,13 @@ public class GameTests : Play
         Assert.Contains("achievement ACHIEVEMENT_ID_NORMAL_EASY", log.ToString());
         Assert.Contains("save progress to the cloud", log.ToString());
         Assert.DoesNotContain("interstitial", log.ToString());
+        // Started alone, the game clears its own test board, and the panel's buttons still work.
+        Start("Game");
+        Solve();
+        Host.Wait(5);
+        Assert.Equal("Test", Label("ClueName"));
+        Run("click NextBtn", "click ListBtn", "wait 1");
+        Assert.Equal("NormalList", Scene);
     }
 
     [Fact]
@@ -177,5 +184,10 @@ public class GameTests : Play
         Solve();
         Host.Wait(6);
         Assert.Contains("interstitial", log.ToString());
+        // The ad starts the counters again: a clear straight after it shows none.
+        Run("click ListBtn", "wait 1", "click Stage1", "wait 2");
+        Solve();
+        Host.Wait(6);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "interstitial"));
     }
 }

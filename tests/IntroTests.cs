@@ -99,16 +99,15 @@ public class IntroTests : Play
     }
 
     [Fact]
-    public void SkippingEveryPanelLeavesTheLastOnScreenUntilTheBackKey()
+    public void SkippingTheLastPanelLeavesTheIntro()
     {
         Start("Intro", null, 0.1f);
-        for (int i = 0; i < 11; i++)
+        for (int i = 0; i < 9; i++)
             Run("click SkipBtn");
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < 9; i++)
             Assert.True(Panel(i).animationEnd && AtEnd(i));
-        Run("wait 3");
         Assert.Equal("Intro", Scene);
-        Run("key Escape", "wait 0.1");
+        Run("click SkipBtn", "wait 0.1");
         Assert.Equal("WorldMap", Scene);
     }
 

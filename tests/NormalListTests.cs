@@ -26,6 +26,7 @@ public class NormalListTests : Play
         Assert.True(GameObject.Find("SavedMark3").GetComponent<Image>().enabled);
         Assert.False(GameObject.Find("SavedMark4").GetComponent<Image>().enabled);
         Assert.Equal("1 / 4", Label("StageName8"));
+        Assert.False(GameObject.Find("SavedMark8").GetComponent<Image>().enabled);
         Run("click Chapter0", "wait 1", "click NextPage", "wait 1");
         Assert.Equal(1, PlayerPrefs.GetInt("NormalList_Easy_ScrollView"));
         Run("click PrevPage", "wait 1");
