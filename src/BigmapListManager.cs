@@ -324,6 +324,7 @@ public class BigmapListManager : MonoBehaviour
 		}
 		tutorialFingerObj.SetActive(false);
 		bigMapStageMaker.MapSetting(Singleton<DataBase>.GetInstance.curStage);
+		bigMapStageMaker.OpenBigMapPanel(curChapterBtnSet[index].GetComponent<RectTransform>().position);
 	}
 
 	/// <summary>

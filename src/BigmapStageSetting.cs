@@ -340,7 +340,7 @@ public class BigmapStageSetting : MonoBehaviour {
         mapName.text = string.Empty;
         mapContent.DOKill();
         mapContent.text = string.Empty;
-        PlayerPrefs.SetInt(DataBase.GetInstance.curStage, 1);
+        PlayerPrefs.SetInt(key, 1);
         mapName.DOText(mapData.name[DataBase.GetInstance.CurrentLanguage], 1, true);
         mapContent.DOText(mapData.content[DataBase.GetInstance.CurrentLanguage], 5, true).SetDelay(2f);
         for (int i = 0; i < btnObjSet.Count; i++) {

@@ -121,7 +121,7 @@ public class GameSuccessAnimationManager : MonoBehaviour {
                     // Pieces are size-by-size squares, so a 100x80 map with size 20 gives 4*5 = 20
                     // pieces. Integer division drops any partial row or column, and a size of 0
                     // throws.
-                    int totalPiece = (mapData.height * mapData.width) / (mapData.size * mapData.size);
+                    int totalPiece = (mapData.height / mapData.size) * (mapData.width / mapData.size);
 
                     // Piece numbers are 1-based and match the "<stage>_<n>" PlayerPrefs keys.
                     // Numbers in completeDivision are left out of both counts, so 20 pieces with 3
@@ -172,7 +172,7 @@ public class GameSuccessAnimationManager : MonoBehaviour {
                     int all_Piece_Cnt = 0;
                     int complete_Cnt = 0;
 
-                    int totalPiece = (mapData.height * mapData.width) / (mapData.size * mapData.size);
+                    int totalPiece = (mapData.height / mapData.size) * (mapData.width / mapData.size);
 
                     for (int i = 1; i <= totalPiece; i++)
                     {

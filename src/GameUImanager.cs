@@ -1290,7 +1290,10 @@ public class GameUImanager: MonoBehaviour {
         }
         padControllerSet.DOAnchorPos(new Vector2(padControllerSet.anchoredPosition.x, padControllerSet.anchoredPosition.y - 400f), 0.5f, true);
 
-        optionBtnImg.gameObject.GetComponent<RectTransform>().DOAnchorPosX(-50, 0.5f);
+        if (optionBtnImg != null)
+        {
+            optionBtnImg.gameObject.GetComponent<RectTransform>().DOAnchorPosX(-50, 0.5f);
+        }
         
         // Pending pen scale tweens are killed so the shrink to zero is not overridden.
         penControllerSet.DOKill();

@@ -33,16 +33,12 @@ public class IntroManager : MonoBehaviour
         SoundManager.GetInstance.ButtonClick();
 
         // Panels before the playing one have already ended, so the first unfinished one is the one
-        // on screen. The last panel's skip has no next panel, so the intro is left here.
+        // on screen.
         for (int i = 0; i < introAnimationSet.Length; i++)
         {
             if (!introAnimationSet[i].animationEnd)
             {
                 introAnimationSet[i].AnimationSkip();
-                if (i == introAnimationSet.Length - 1)
-                {
-                    GoPrevScene();
-                }
                 return;
             }
         }

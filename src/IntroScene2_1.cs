@@ -84,6 +84,7 @@ public class IntroScene2_1 : IIntroAnimation
         animationEnd = false;
 
         animationRect.DOKill();
+        animationRect.localRotation = Quaternion.identity;
         // Scale 0 hides the rect until the pop-in.
         animationRect.localScale = Vector2.zero;
     }

@@ -97,6 +97,7 @@ public class IntroScene2_2 : IIntroAnimation
         animationEnd = false;
 
         animationRect.DOKill();
+        animationRect.localRotation = Quaternion.identity;
         // Scale 0 keeps the rect hidden until the first step.
         animationRect.localScale = Vector2.zero;
     }

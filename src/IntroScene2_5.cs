@@ -97,6 +97,8 @@ public class IntroScene2_5 : IIntroAnimation
 
         if (NextAnimation != null)
             NextAnimation.AnimationStart();
+        else
+            introManager.GoPrevScene();
     }
 
     public override void AnimationReset()

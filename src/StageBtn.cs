@@ -80,10 +80,10 @@ public class StageBtn : MonoBehaviour{
             stringBuilder.Remove(0, stringBuilder.Length);
         } else {
             if(mapData.size == 0) Debug.Log(mapKey + " 의 값이 잘못되었습니다. 이 키는 빅맵이 아닙니다.");
-				// The part count is the map area over the area of one square part: a 30x20 map
+				// The part count is the rows times the columns of square parts: a 30x20 map
 				// with size 10 gives 6 parts. A size of 0 is only logged here, and the division
 				// that follows still runs.
-				int mapNum = (mapData.height * mapData.width) / (mapData.size * mapData.size);
+				int mapNum = (mapData.height / mapData.size) * (mapData.width / mapData.size);
 				int clrMapCount = 0;
 				// Part keys are numbered from 1, as key_1 up to key_N, so the loop stops at mapNum
 				// inclusive.

@@ -63,6 +63,7 @@ public class BigmapListTests : Play
         Run("click ListBtn", "wait 2");
         Assert.Equal("BigmapList", Scene);
         Assert.Equal("2 / 4", Label("PieceCount"));
+        Assert.Equal(0.5f, Img("BigMapPanel").color.a, 2);
         Assert.Same(DataBase.GetInstance.bigMapAtlas, Img("Tile3").sprite.texture);
         Run("key Escape", "wait 1");
         Assert.False(Active("BigMapPanel"));
@@ -79,6 +80,9 @@ public class BigmapListTests : Play
         Assert.False(Obj("Tile3").GetComponent<Button>().interactable);
         Run("click PrevChapterBtn");
         Assert.Equal("4 / 4", Label("PieceCount"));
+        Keys("10002_1", "10002_2", "10002_4");
+        Run("click NextChapterBtn");
+        Assert.True(PlayerPrefs.HasKey("10002"));
     }
 
     [Fact]
