@@ -323,8 +323,7 @@ public class BigmapListManager : MonoBehaviour
 			}
 		}
 		tutorialFingerObj.SetActive(false);
-		bigMapStageMaker.MapSetting(Singleton<DataBase>.GetInstance.curStage);
-		bigMapStageMaker.OpenBigMapPanel(curChapterBtnSet[index].GetComponent<RectTransform>().position);
+		BigMapPanelOn(curChapterBtnSet[index].GetComponent<RectTransform>(), Singleton<DataBase>.GetInstance.curStage);
 	}
 
 	/// <summary>
