@@ -141,11 +141,11 @@ public class BigmapChapterBtn : MonoBehaviour
         buttonText.enabled = false;
 
         // 명시된 너비 / 1칸의 크기
-        float partWidth = mapData.width / mapData.size;
+        int partWidth = mapData.width / mapData.size;
         // 명시된 높이 / 1칸의 크기
-        float partHeight = mapData.height / mapData.size;
+        int partHeight = mapData.height / mapData.size;
         // 총 버튼 개수
-        int totalButtonCount = (int)partWidth * (int)partHeight;
+        int totalButtonCount = partWidth * partHeight;
         
         // 클리어한 버튼 개수
         int clearButtonCounter = 0;

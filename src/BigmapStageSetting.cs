@@ -120,13 +120,12 @@ public class BigmapStageSetting : MonoBehaviour {
         DestroyLineObj();
         // Takes off the 5-unit border added in MapSetting, so the button area matches the
         // illustration size.
-        Vector2 curVector = new Vector2(myRect.sizeDelta.x - 5, myRect.sizeDelta.y - 5);
-        myBtnBgObjRect.sizeDelta = curVector;
+        myBtnBgObjRect.sizeDelta = new Vector2(myRect.sizeDelta.x - 5, myRect.sizeDelta.y - 5);
 
         
         // Tile rects are measured from the bottom of the atlas texture, while mapData.yPos counts
         // from the top. The row offset is therefore flipped against the atlas height.
-        int tempHeight = Mathf.FloorToInt(DataBase.GetInstance.bigMapAtlas.height);
+        int tempHeight = DataBase.GetInstance.bigMapAtlas.height;
 
         for (int i = 0; i < _height; i++) {
             for (int j = 0; j < _width; j++) {
@@ -182,7 +181,7 @@ public class BigmapStageSetting : MonoBehaviour {
                 RectTransform tr = eftObj.GetComponent<RectTransform>();
                 tr.sizeDelta = myRect.sizeDelta + new Vector2(20, 20);
                 tr.anchoredPosition = Vector2.zero;
-                eftObj.gameObject.GetComponent<GetNewBigmapEft>().getNewIllustEventOn = MapNameSetting;
+                eftObj.GetComponent<GetNewBigmapEft>().getNewIllustEventOn = MapNameSetting;
             }
             else {
 

@@ -214,7 +214,7 @@ public class GameManager : MonoBehaviour
         image.Apply();
 
         // 최대 높이
-        int mapSizeHeight = Mathf.FloorToInt(source.height);
+        int mapSizeHeight = source.height;
 
         // x and y start for loop 
         for (int a = 0; a < width; a++)
@@ -329,7 +329,7 @@ public class GameManager : MonoBehaviour
                         }
                     }
                 }
-                else if (Input.touchCount > 0 && touchOn && touchOn)
+                else if (Input.touchCount > 0 && touchOn)
                 {
                     TouchCancel();
                     touchOn = false;
@@ -594,11 +594,10 @@ public class GameManager : MonoBehaviour
     #region 게임판 줌인 줌아웃
     IEnumerator DragOn()
     {
-        Vector3 curScreenPoint = Vector3.zero;
         float addDistance = 0.0f;
         float newScale = 0;
         float plusScale = 0.0f;
-        curScreenPoint = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 10);
+        Vector3 curScreenPoint = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 10);
         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
             if (Input.touchCount != 2)
@@ -714,8 +713,7 @@ public class GameManager : MonoBehaviour
         PosSet pos = GetPixelPos(boardImage);
         if (pos != null)
 		{	
-			Vector3 mousePosition = Vector3.zero;	
-			mousePosition = new Vector3 (Input.mousePosition.x, Input.mousePosition.y, 0.0f);
+			Vector3 mousePosition = new Vector3 (Input.mousePosition.x, Input.mousePosition.y, 0.0f);
             if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
             {
                 if (!dragOn)
@@ -1407,7 +1405,7 @@ public class GameManager : MonoBehaviour
         if (myNote[x, y] != TILEINFO.FALSE && myNote[x, y] != TILEINFO.CHECK)
         {
             float gameBoardSize = 1f / width;
-            GameObject failObj = Instantiate(failImage) as GameObject;
+            GameObject failObj = Instantiate(failImage);
             failObj.transform.SetParent(gameBoard.transform);
             // Board-local position from the lower-left corner: cell x sits at -0.5 + x/width.
             failObj.transform.localPosition = new Vector3(-0.5f + (gameBoardSize * x), -0.5f + (gameBoardSize * y),-2);
@@ -1424,7 +1422,7 @@ public class GameManager : MonoBehaviour
         if (myNote[x, y] == TILEINFO.NONE)
         {
             float gameBoardSize = 1f / width;
-            checkImageSet[x,y] = Instantiate(checkImage) as GameObject;
+            checkImageSet[x,y] = Instantiate(checkImage);
             checkImageSet[x, y].transform.SetParent(gameBoard.transform);
             checkImageSet[x, y].transform.localPosition =
                 new Vector3(-0.5f + (gameBoardSize * x), -0.5f + (gameBoardSize * y), -2);
@@ -1500,7 +1498,7 @@ public class GameManager : MonoBehaviour
                 }
             }
 
-            GameObject obj = Instantiate(dragObj) as GameObject;
+            GameObject obj = Instantiate(dragObj);
 
             if (dragList.Count == 0)
             {
@@ -1838,8 +1836,7 @@ public class GameManager : MonoBehaviour
         if (posList.Count == 0)
             return;
 
-        Vector3 curPos = Vector3.zero;
-        curPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector3 curPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         // Edge scroll speed is 1.5 world units per second, applied in each axis whose edge the
         // pointer has passed.
         float posPlus = Time.deltaTime * 1.5f;
@@ -2457,10 +2454,10 @@ public class GameManager : MonoBehaviour
                 // This is the number of zones per row, for example 60/20 = 3. A 1-based zone
                 // becomes a column mapNum % 3 and a row mapNum / 3. Zone 5 is mapNum 4, column 1,
                 // row 1, so xPos and yPos both move by size.
-                float maxWidthCube = mapData.width / mapData.size;
+                int maxWidthCube = mapData.width / mapData.size;
 
-                xPos = mapData.xPos + ((int)(mapNum % maxWidthCube) * mapData.size);
-                yPos = mapData.yPos + ((int)(mapNum / maxWidthCube) * mapData.size);
+                xPos = mapData.xPos + (mapNum % maxWidthCube * mapData.size);
+                yPos = mapData.yPos + (mapNum / maxWidthCube * mapData.size);
                 width = mapData.size;
                 height = mapData.size;
                 int curStageNum = 0;

@@ -1139,7 +1139,7 @@ public class GameUImanager: MonoBehaviour {
                 selectNumViewObj.SetActive(false);
             }
 
-            if((int)gameManager.controllerType == 0 && num >= 1)
+            if(gameManager.controllerType == GameManager.CONTROLLERTYPE.TOUCH && num >= 1)
             {
                 if (gameManager.gameBoard.transform.localScale.x < 1.1f)
                 {
@@ -1157,7 +1157,7 @@ public class GameUImanager: MonoBehaviour {
 
         else
         {
-            if ((int)gameManager.controllerType == 0 && num >= 1)
+            if (gameManager.controllerType == GameManager.CONTROLLERTYPE.TOUCH && num >= 1)
             {
                 if (gameManager.gameBoard.transform.localScale.x < 1.1f)
                 {

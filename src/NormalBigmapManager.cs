@@ -34,7 +34,7 @@ public class NormalBigmapManager : MonoBehaviour {
         int wid = mapData.width / mapData.size;
         int hei = mapData.height / mapData.size;
         float partSize = Mathf.Min(partParent.sizeDelta.x / wid, partParent.sizeDelta.y / hei);
-        int atlasHeight = Mathf.FloorToInt(DataBase.GetInstance.normalMapAtlas.height);
+        int atlasHeight = DataBase.GetInstance.normalMapAtlas.height;
         int clearCounter = 0, playCounter = 0;
 
         // Pieces are numbered from 1 row by row from the top-left, as GameManager.MapDataLoad reads them.

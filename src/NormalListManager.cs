@@ -293,7 +293,7 @@ public class NormalListManager : MonoBehaviour {
 
         if (isFadeIn) {
             backBtn.localScale = Vector2.zero;
-            noAdBtn.localScale = Vector2.zero;;
+            noAdBtn.localScale = Vector2.zero;
 
             backBtn.DOScale(1, 0.4f).SetEase(Ease.OutBack).SetDelay(0.2f);
             noAdBtn.DOScale(1, 0.4f).SetEase(Ease.OutBack).SetDelay(0.4f);

@@ -58,7 +58,7 @@ public class StageBtn : MonoBehaviour{
 
         btnImg.sprite = clearSpr;
         clrImg.enabled = true;
-        int height = Mathf.FloorToInt(DataBase.GetInstance.normalMapAtlas.height);
+        int height = DataBase.GetInstance.normalMapAtlas.height;
         // Map coordinates count down from the atlas top, while texture rects count up from the
         // bottom, so y is flipped: a 1024-high atlas with yPos 100 and height 64 gives a rect
         // starting at y 860.

@@ -63,7 +63,7 @@ public class Step1Scr : MonoBehaviour
                 checkImg[i].DOKill();
                 checkImg[i].color = new Color(1, 1, 1, 0);
                 // Tiles appear one after another: tile 0 at 2 s, tile 1 at 3 s, and so on.
-                checkImg[i].DOFade(1.0f, 1f).SetDelay(2 + (float)i);
+                checkImg[i].DOFade(1.0f, 1f).SetDelay(2 + i);
             }
         }
         if (myStepNum != 3)
