@@ -42,13 +42,13 @@ public class BigmapChapterBtn : MonoBehaviour
         {
             // Chapter ids are numeric strings; the previous chapter's PlayerPrefs key decides the
             // unlock.
-            int prevChapterNumber = int.Parse(chapterNum);
+            int chapterNumber = int.Parse(chapterNum);
             // 필수 선행그림 먼저 클리어했는가?
-            if (PlayerPrefs.HasKey((prevChapterNumber - 1).ToString()) == true)
+            if (PlayerPrefs.HasKey((chapterNumber - 1).ToString()) == true)
             {
                 buttonImg.sprite = chapterNonclearSelectedSpr;
             }
-            else if (prevChapterNumber % 10000 == 1)
+            else if (chapterNumber % 10000 == 1)
             {
                 buttonImg.sprite = chapterNonclearSelectedSpr;
             }
@@ -149,7 +149,7 @@ public class BigmapChapterBtn : MonoBehaviour
         
         // 클리어한 버튼 개수
         int clearButtonCounter = 0;
-        int invalidEncounter = 0;
+        int excludedCounter = 0;
 
         // Cells are numbered from 1, matching keys such as "3_1".
         for (int i = 1; i <= totalButtonCount; i++)
@@ -165,7 +165,7 @@ public class BigmapChapterBtn : MonoBehaviour
                     // Excluded cells count as cleared so they never block completion, then are
                     // removed from both figures in the label.
                     clearButtonCounter++;
-                    invalidEncounter++;
+                    excludedCounter++;
                     isExcluded = true;
                     break;
                 }
@@ -190,7 +190,7 @@ public class BigmapChapterBtn : MonoBehaviour
         else
         {
             // Example: 12 cells with 2 excluded and 5 cleared show "5 / 10".
-            buttonText.text = (clearButtonCounter - invalidEncounter).ToString() + " / " + (totalButtonCount - invalidEncounter).ToString();
+            buttonText.text = (clearButtonCounter - excludedCounter).ToString() + " / " + (totalButtonCount - excludedCounter).ToString();
 
             return false;
         }

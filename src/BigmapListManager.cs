@@ -84,8 +84,6 @@ public class BigmapListManager : MonoBehaviour
 	private bool endScene = false;
 
 	public delegate void GoNextSceneFunc();
-	private static GoNextSceneFunc nj;
-	private static GoNextSceneFunc nk;
 
 	private AsyncOperation gameSceneAsyncFunc;
 
@@ -344,20 +342,20 @@ public class BigmapListManager : MonoBehaviour
 
 	public void NextBigmapOpenEvent(string eventKey)
 	{
-		int tmpInt = 0;
-		if(int.TryParse(eventKey, out tmpInt))
+		int chapterNum = 0;
+		if(int.TryParse(eventKey, out chapterNum))
 		{
-			// The last four digits of the event key give the 1-based chapter number; tmpInt-1 is
-			// the cleared button, tmpInt the next one.
-			tmpInt = tmpInt % 10000;
-			curChapterBtnSet[tmpInt-1].ClearEvent();
+			// The last four digits of the event key give the 1-based chapter number; chapterNum-1 is
+			// the cleared button, chapterNum the next one.
+			chapterNum = chapterNum % 10000;
+			curChapterBtnSet[chapterNum-1].ClearEvent();
 
-		if(tmpInt < curChapterBtnSet.Length)
+		if(chapterNum < curChapterBtnSet.Length)
 		{
-			curChapterBtnSet[tmpInt].NextStageSettingEvent();
-			bigmapSelectedStageImg.MoveNextChapterPosition(curChapterBtnSet[tmpInt-1].GetComponent<RectTransform>().anchoredPosition, curChapterBtnSet[tmpInt].GetComponent<RectTransform>().anchoredPosition);
+			curChapterBtnSet[chapterNum].NextStageSettingEvent();
+			bigmapSelectedStageImg.MoveNextChapterPosition(curChapterBtnSet[chapterNum-1].GetComponent<RectTransform>().anchoredPosition, curChapterBtnSet[chapterNum].GetComponent<RectTransform>().anchoredPosition);
 		}
-		else if(tmpInt == curChapterBtnSet.Length)
+		else if(chapterNum == curChapterBtnSet.Length)
 		{
 			if(AllClearCheck())
 			{

@@ -40,13 +40,13 @@ public class BigmapSelectedStageImg : MonoBehaviour
 
 	public void MoveNextChapterPosition(Vector2 startPosition, Vector2 nextPosition)
 	{
-		RectTransform tmpRect = gameObject.GetComponent<RectTransform>();
-		tmpRect.DOKill();
+		RectTransform markerRect = gameObject.GetComponent<RectTransform>();
+		markerRect.DOKill();
 
-		tmpRect.anchoredPosition = startPosition + new Vector2(0,45);
+		markerRect.anchoredPosition = startPosition + new Vector2(0,45);
 
 		// Waits 2 seconds so the clear animation plays first, then jumps 100 units high in 0.7 s
 		// to the next chapter.
-		tmpRect.DOLocalJump(nextPosition + new Vector2(0,45), 100, 1, 0.7f).SetDelay(2f);
+		markerRect.DOLocalJump(nextPosition + new Vector2(0,45), 100, 1, 0.7f).SetDelay(2f);
 	}
 }

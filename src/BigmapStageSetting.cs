@@ -125,7 +125,7 @@ public class BigmapStageSetting : MonoBehaviour {
         
         // Tile rects are measured from the bottom of the atlas texture, while mapData.yPos counts
         // from the top. The row offset is therefore flipped against the atlas height.
-        int tempHeight = DataBase.GetInstance.bigMapAtlas.height;
+        int atlasHeight = DataBase.GetInstance.bigMapAtlas.height;
 
         for (int i = 0; i < _height; i++) {
             for (int j = 0; j < _width; j++) {
@@ -137,11 +137,11 @@ public class BigmapStageSetting : MonoBehaviour {
                 // Row i covers atlas pixels from yPos + size*i to yPos + size*(i+1), measured from
                 // the top. Subtracting size*(i+1) gives that row's bottom edge in bottom-up
                 // texture coordinates.
-                Rect testRect = new Rect(new Vector2(mapData.xPos + mapData.size * j,
-                        tempHeight - mapData.yPos - (mapData.size * (i + 1))),
+                Rect pieceRect = new Rect(new Vector2(mapData.xPos + mapData.size * j,
+                        atlasHeight - mapData.yPos - (mapData.size * (i + 1))),
                         new Vector2(mapData.size, mapData.size));
                 btnObjSet[btnObjSet.Count - 1].clearImgSpr 
-                    = Sprite.Create(DataBase.GetInstance.bigMapAtlas, testRect, new Vector2(0.5f, 0.5f), 1);
+                    = Sprite.Create(DataBase.GetInstance.bigMapAtlas, pieceRect, new Vector2(0.5f, 0.5f), 1);
             }
         }
 
@@ -201,8 +201,8 @@ public class BigmapStageSetting : MonoBehaviour {
             int clearNum = 0;
             for (int i = 1; i <= btnObjSet.Count; i++) {
                 for (int j = 0; j < mapData.completeDivision.Count; j++) {
-                    int empteyNum = mapData.completeDivision[j];
-                    if (i == empteyNum) {
+                    int emptyNum = mapData.completeDivision[j];
+                    if (i == emptyNum) {
                         clearNum++;
                         break;
                     }
@@ -223,8 +223,8 @@ public class BigmapStageSetting : MonoBehaviour {
             for (int i = 1; i <= btnObjSet.Count; i++) {
                 bool isEmpty = false;
                 for (int j = 0; j < mapData.completeDivision.Count; j++) {
-                    int empteyNum = mapData.completeDivision[j];
-                    if (i == empteyNum) {
+                    int emptyNum = mapData.completeDivision[j];
+                    if (i == emptyNum) {
                         // An empty tile counts toward completion and toward the excluded count.
                         // This keeps both parts of the fraction free of empty tiles.
                         btnObjSet[i - 1].EmptySetting(i);
@@ -237,8 +237,8 @@ public class BigmapStageSetting : MonoBehaviour {
                 if (isEmpty) continue;
                 // A tile's cleared flag is stored under "<mapKey>_<tileNumber>". A
                 // saved-in-progress flag uses the same key with a "Save_" prefix.
-                string tempKey = key + "_" + i;
-                if (PlayerPrefs.HasKey(tempKey)) {
+                string pieceKey = key + "_" + i;
+                if (PlayerPrefs.HasKey(pieceKey)) {
                     btnObjSet[i - 1].ClearSetting(i);
                     clearCounter++;
                     if (DataBase.GetInstance.isClearBigmapStageSet != null && i - 1 < DataBase.GetInstance.isClearBigmapStageSet.Length &&
@@ -255,7 +255,7 @@ public class BigmapStageSetting : MonoBehaviour {
                     }
                 }
 
-                else if (PlayerPrefs.HasKey("Save_" + tempKey)) {
+                else if (PlayerPrefs.HasKey("Save_" + pieceKey)) {
                     btnObjSet[i - 1].NonClearSetting(true, i);
                 }
                 else {
@@ -431,26 +431,26 @@ public class BigmapStageSetting : MonoBehaviour {
     /// Numeric map keys run in order. The next map only opens once the current map is finished.
     /// </summary>
     public void NextButtonClickEvent() {
-        int temp;
-        if(int.TryParse(key, out temp) && PlayerPrefs.HasKey(key)) {
-            key = (temp + 1).ToString();
+        int mapNum;
+        if(int.TryParse(key, out mapNum) && PlayerPrefs.HasKey(key)) {
+            key = (mapNum + 1).ToString();
             MapSetting(key);
         }
     }
 
     public void BeforeButtonClickEvent() {
-        int temp;
+        int mapNum;
         // Key % 10000 is the map's index within its group, and index 1 is the first map, so there
         // is nothing before it.
-        if(int.TryParse(key, out temp) && temp % 10000 > 1) {
-            key = (temp - 1).ToString();
+        if(int.TryParse(key, out mapNum) && mapNum % 10000 > 1) {
+            key = (mapNum - 1).ToString();
             MapSetting(key);
         }
     }
     
     private void NextAndBeforeBtnActiveSetting() {
-        int temp;
-        if(int.TryParse(key, out temp)) {
+        int mapNum;
+        if(int.TryParse(key, out mapNum)) {
             if(!PlayerPrefs.HasKey(key)) {
                 nextBtnObj.SetActive(false);
             }
@@ -458,7 +458,7 @@ public class BigmapStageSetting : MonoBehaviour {
                 nextBtnObj.SetActive(true);
             }
             
-            if(temp % 10000 == 1) {
+            if(mapNum % 10000 == 1) {
                 beforeBtnObj.SetActive(false);
             }
             else {

@@ -104,7 +104,7 @@ public class GameManager : MonoBehaviour
 
     #region 터치타입 관련 var
     public CONTROLLERTYPE controllerType;
-    private Coroutine controlType;
+    private Coroutine controllerFunc;
     #endregion
     #region 패드 타입 관련 var
     public GameObject padSetObj;
@@ -157,7 +157,7 @@ public class GameManager : MonoBehaviour
 
     private DataBase.MapData mapData;
 	
-    #region StringBuiler
+    #region StringBuilder
     StringBuilder stringBuilder = new StringBuilder();
     #endregion
 
@@ -464,9 +464,9 @@ public class GameManager : MonoBehaviour
             }
         }
         yield return null;
-        // Each controller restarts itself every frame, and controlType always holds the current
+        // Each controller restarts itself every frame, and controllerFunc always holds the current
         // instance so that SelectControllerType and GameClear can stop it.
-        controlType = StartCoroutine(TouchController());
+        controllerFunc = StartCoroutine(TouchController());
     }
     #endregion
     #region 패드 타입 그리기
@@ -497,7 +497,7 @@ public class GameManager : MonoBehaviour
         }
 
         yield return null;
-        controlType = StartCoroutine(PadController());
+        controllerFunc = StartCoroutine(PadController());
     }
     #endregion
     #region 펜 타입 그리기
@@ -587,7 +587,7 @@ public class GameManager : MonoBehaviour
         }
 
         yield return null;
-        controlType = StartCoroutine(PenController());
+        controllerFunc = StartCoroutine(PenController());
     }
     #endregion
 
@@ -606,9 +606,9 @@ public class GameManager : MonoBehaviour
                 yield break;
             }
 
-            Vector2 teoch1 = Input.GetTouch(0).position;
-            Vector2 teoch2 = Input.GetTouch(1).position;
-            float newDistance = Vector2.Distance(teoch1, teoch2);
+            Vector2 touch1 = Input.GetTouch(0).position;
+            Vector2 touch2 = Input.GetTouch(1).position;
+            float newDistance = Vector2.Distance(touch1, touch2);
 
             // Pinch zoom has a 200 px dead zone. Until it is passed the scale holds. Beyond it,
             // the first step uses only the distance past the threshold, and every 500 px of change
@@ -721,9 +721,9 @@ public class GameManager : MonoBehaviour
                     dragOn = true;
                 }
 
-                Vector2 teoch1 = Input.GetTouch(0).position;
-                Vector2 teoch2 = Input.GetTouch(1).position;
-                distance = Vector2.Distance(teoch1, teoch2);
+                Vector2 touch1 = Input.GetTouch(0).position;
+                Vector2 touch2 = Input.GetTouch(1).position;
+                distance = Vector2.Distance(touch1, touch2);
                 oldScale = gameBoard.transform.localScale.x;
             }
             Vector3 objPos = new Vector3(this.gameBoard.transform.position.x, this.gameBoard.transform.position.y, -10f);
@@ -868,10 +868,10 @@ public class GameManager : MonoBehaviour
         {
             if (hpBar)
             {
-                // The stroke costs at most one life: curPos drops by one at the first wrong
+                // The stroke costs at most one life: leftHp drops by one at the first wrong
                 // untouched cell and the loop stops. Losing a life here does not change curHp
                 // itself. HpSetting works out lives again from the X count after the stroke.
-                int curPos = curHp;
+                int leftHp = curHp;
                 for (int a = 0; a < posList.Count; a++)
                 {
                     int myXpos = posList[a].xPos;
@@ -879,24 +879,24 @@ public class GameManager : MonoBehaviour
 
                     if (!lineSetting.answer[myXpos, myYpos] && myNote[myXpos, myYpos] == TILEINFO.NONE)
                     {
-                        curPos--;
+                        leftHp--;
                         break;
                     }
                 }
 
                 // This counts untouched cells in the stroke. If it is zero, every cell was already
                 // marked, so the stroke acts as an eraser and does not fill.
-                int falseCount = 0;
+                int noneCount = 0;
                 for (int a = 0; a < posList.Count; a++)
                 {
                     int myXpos = posList[a].xPos;
                     int myYpos = posList[a].yPos;
                     if (myNote[myXpos, myYpos] == TILEINFO.NONE)
                     {
-                        falseCount++;
+                        noneCount++;
                     }
                 }
-                if (falseCount != 0)
+                if (noneCount != 0)
                 {
                     for (int a = 0; a < posList.Count; a++)
                     {
@@ -921,9 +921,9 @@ public class GameManager : MonoBehaviour
                         }
                     }
 
-                    // curPos started at curHp, so it goes below zero only when a wrong cell was
+                    // leftHp started at curHp, so it goes below zero only when a wrong cell was
                     // hit with zero lives left.
-                    if (curPos < 0)
+                    if (leftHp < 0)
                     {
                         DamageAniPlay(curHp, 0);
                         GameOver();
@@ -957,17 +957,17 @@ public class GameManager : MonoBehaviour
                 // Without lives, the answer is not consulted. Every stroke cell that is not an X
                 // or a check is filled with its fake colour, so a wrong fill costs nothing and
                 // shows no X.
-                int falseCount = 0;
+                int noneCount = 0;
                 for (int a = 0; a < posList.Count; a++)
                 {
                     int myXpos = posList[a].xPos;
                     int myYpos = posList[a].yPos;
                     if (myNote[myXpos, myYpos] == TILEINFO.NONE)
                     {
-                        falseCount++;
+                        noneCount++;
                     }
                 }
-                if (falseCount != 0)
+                if (noneCount != 0)
                 {
                     for (int a = 0; a < posList.Count; a++)
                     {
@@ -1014,19 +1014,19 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            int falseCount = 0;
+            int noneCount = 0;
             for (int a = 0; a < posList.Count; a++)
             {
                 int myXpos = posList[a].xPos;
                 int myYpos = posList[a].yPos;
                 if (myNote[myXpos, myYpos] == TILEINFO.NONE)
                 {
-                    falseCount++;
+                    noneCount++;
                 }
             }
             // In check mode, if any cell in the stroke is untouched, the whole stroke is checked.
             // CheckImageDraw itself skips cells that are already filled, X'd or checked.
-            if (falseCount != 0)
+            if (noneCount != 0)
             {
                 for (int a = 0; a < posList.Count; a++)
                 {
@@ -2134,10 +2134,10 @@ public class GameManager : MonoBehaviour
             dragOn = false;
             DragEnd();
         }
-        if (controlType != null)
+        if (controllerFunc != null)
         {
-            StopCoroutine(controlType);
-            controlType = null;
+            StopCoroutine(controllerFunc);
+            controllerFunc = null;
             posList.Clear();
             DragDrawTile(0, 0);
             tileFill = true;
@@ -2420,12 +2420,12 @@ public class GameManager : MonoBehaviour
         {
             // With no stage selected, a textMapSize-square test board is built at key 1000.
             key = 1000;
-            string[] jpgSet = new string[DataBase.GetInstance.LanguageNum];
-            for (int a = 0; a < jpgSet.Length; a++)
+            string[] nameSet = new string[DataBase.GetInstance.LanguageNum];
+            for (int a = 0; a < nameSet.Length; a++)
             {
-                jpgSet[a] = "Test";
+                nameSet[a] = "Test";
             }
-            mapData = new DataBase.MapData(false, jpgSet, null, textMapSize, textMapSize, 0, 0,0, null);
+            mapData = new DataBase.MapData(false, nameSet, null, textMapSize, textMapSize, 0, 0,0, null);
             DataBase.GetInstance.curStageData = mapData;
             xPos = mapData.xPos;
             yPos = mapData.yPos;
@@ -2495,17 +2495,17 @@ public class GameManager : MonoBehaviour
         IsZoom = false;
         // typeNum maps directly onto CONTROLLERTYPE: 0 touch, 1 pad, 2 pen.
         controllerType = (CONTROLLERTYPE)typeNum;
-        if(controlType!=null)
+        if(controllerFunc!=null)
         {
-            StopCoroutine(controlType);
-            controlType = null;
+            StopCoroutine(controllerFunc);
+            controllerFunc = null;
         }
 
         if (controllerType == CONTROLLERTYPE.TOUCH)
         {
             touchOn = false;
             TouchCancel();
-            controlType = StartCoroutine(TouchController());
+            controllerFunc = StartCoroutine(TouchController());
             gameUIManager.tileFillImgChange(true);
             ChangeFillMode(true);
             if (width >= 15 && !PlayerPrefs.HasKey("Tutorial"))
@@ -2527,7 +2527,7 @@ public class GameManager : MonoBehaviour
                 posList[0] = new PosSet(padCurPosX, padCurPosY);
             }         
             DragDrawTile(padCurPosX, padCurPosY);
-            controlType = StartCoroutine(PadController());
+            controllerFunc = StartCoroutine(PadController());
             // Pad and pen modes reset the zoom to 1.
             lineSetting.SetMapSize(1f);
             lineSetting.LineSizeSetting();
@@ -2538,7 +2538,7 @@ public class GameManager : MonoBehaviour
             TouchCancel();
             lineSetting.SetMapSize(1f);
             lineSetting.LineSizeSetting();
-            controlType = StartCoroutine(PenController());
+            controllerFunc = StartCoroutine(PenController());
         }
     }
 
@@ -2932,11 +2932,11 @@ public class GameManager : MonoBehaviour
         }
         // The stages after the current one are searched first, then from the start of the list. If
         // every stage is cleared, the list scene opens.
-        string nexStageName = null;
-        if (!CheckNormalMapClearStage((nowStageCountNum + 1), DataBase.GetInstance.curNormalStageSet.Length, out nexStageName) || !CheckNormalMapClearStage(0, nowStageCountNum, out nexStageName))
+        string nextStageName = null;
+        if (!CheckNormalMapClearStage((nowStageCountNum + 1), DataBase.GetInstance.curNormalStageSet.Length, out nextStageName) || !CheckNormalMapClearStage(0, nowStageCountNum, out nextStageName))
         {
-            DataBase.GetInstance.curStageData = DataBase.GetInstance.mapData[nexStageName];
-            DataBase.GetInstance.curStage = nexStageName;
+            DataBase.GetInstance.curStageData = DataBase.GetInstance.mapData[nextStageName];
+            DataBase.GetInstance.curStage = nextStageName;
             if (DataBase.GetInstance.curStageData.bigMap)
             {
                 int nextStageNum = 0;

@@ -93,7 +93,7 @@ public class NormalStageButtonSetting : MonoBehaviour {
         DataBase.GetInstance.curNormalPageNum = -1;
 
         int recentSfxNum = 0;
-        float SfxTerm = 0.2f;
+        float sfxTerm = 0.2f;
 
         if (DataBase.GetInstance.isClearNormalStageSet == null)
         {
@@ -106,13 +106,13 @@ public class NormalStageButtonSetting : MonoBehaviour {
             {
                 // Each newly cleared button starts 0.2 s after the previous one. With 3 flags set
                 // the delays are 0, 0.2 and 0.4, and the method returns 0.6.
-                stageButtonSet[i].ClearEvent(recentSfxNum * SfxTerm);
+                stageButtonSet[i].ClearEvent(recentSfxNum * sfxTerm);
                 recentSfxNum++;
             }
         }
 
         if(recentSfxNum != 0) { 
-            return recentSfxNum * SfxTerm;
+            return recentSfxNum * sfxTerm;
         }
         else
         {
@@ -157,20 +157,20 @@ public class NormalStageButtonSetting : MonoBehaviour {
 
     //스테이지별 클리어 체크 함수
     int ClearStageCheck(StageBtn.SIZE btnSize, string mapKey) {
-        int BtnSize = (int)btnSize;
+        int sizeNum = (int)btnSize;
 
         //하나짜리 맵을 클리어 하였다면, SIZE만큼 리턴
         if (PlayerPrefs.HasKey(mapKey))
         {
-            return BtnSize;
+            return sizeNum;
         }
         else
         {
             //여러개짜리 맵을 클리어 하였다면, SIZE만큼 체크 후 해당 갯수 리턴, 하나도 클리어 못하였다면 0 리턴
-            if (1 < BtnSize)
+            if (1 < sizeNum)
             {
                 int clearNum = 0;
-                for (int i = 1; i < 1 + BtnSize; i++)
+                for (int i = 1; i < 1 + sizeNum; i++)
                 {
                     if (PlayerPrefs.HasKey(mapKey + "_" + i.ToString()))
                     {
