@@ -154,22 +154,22 @@ public class BigmapListManager : MonoBehaviour
 	{
 		if(Singleton<DataBase>.GetInstance.playLevel == DataBase.LEVEL.Hidden)
 		{
-			curChapterBigMapData = Singleton<DataBase>.GetInstance.bigMapData[3];
+			curChapterBigMapData = Singleton<DataBase>.GetInstance.bigMapData[(int)DataBase.LEVEL.Hidden];
 			curChapterBtnSet = hiddenChapterBtnSet;
 		}
 		else if(Singleton<DataBase>.GetInstance.playLevel == DataBase.LEVEL.Easy)
 		{
-			curChapterBigMapData = Singleton<DataBase>.GetInstance.bigMapData[0];
+			curChapterBigMapData = Singleton<DataBase>.GetInstance.bigMapData[(int)DataBase.LEVEL.Easy];
 			curChapterBtnSet = easyChapterBtnSet;
 		}
 		else if(Singleton<DataBase>.GetInstance.playLevel == DataBase.LEVEL.Normal)
 		{
-			curChapterBigMapData = Singleton<DataBase>.GetInstance.bigMapData[1];
+			curChapterBigMapData = Singleton<DataBase>.GetInstance.bigMapData[(int)DataBase.LEVEL.Normal];
 			curChapterBtnSet = normalChapterBtnSet;
 		}
 		else if(Singleton<DataBase>.GetInstance.playLevel == DataBase.LEVEL.Hard)
 		{
-			curChapterBigMapData = Singleton<DataBase>.GetInstance.bigMapData[2];
+			curChapterBigMapData = Singleton<DataBase>.GetInstance.bigMapData[(int)DataBase.LEVEL.Hard];
 			curChapterBtnSet = hardChapterBtnSet;
 		}
 
@@ -325,11 +325,11 @@ public class BigmapListManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The game counts as fully cleared once the last chapter of level data 3 has a saved key.
+	/// The game counts as fully cleared once the last chapter of the Hidden level has a saved key.
 	/// </summary>
 	private bool AllClearCheck()
 	{
-		var clearCheckKey = Singleton<DataBase>.GetInstance.bigMapData[3].mapKey[Singleton<DataBase>.GetInstance.bigMapData[3].mapKey.Length-1];
+		var clearCheckKey = Singleton<DataBase>.GetInstance.bigMapData[(int)DataBase.LEVEL.Hidden].mapKey[Singleton<DataBase>.GetInstance.bigMapData[(int)DataBase.LEVEL.Hidden].mapKey.Length-1];
 		if(!PlayerPrefs.HasKey(clearCheckKey)) return false;
 		else return true;
 	}
