@@ -12,7 +12,11 @@ public class FirstTutorialTile : MonoBehaviour
 
     public void CheckTile()
     {
-        if (isCheck) { RemoveTile(); return; }
+        if (isCheck)
+        {
+            RemoveTile();
+            return;
+        }
         // Kill any running fade first so a later call always wins; otherwise an unfinished fade
         // could leave the tile at the wrong alpha.
         myImg.DOKill();
